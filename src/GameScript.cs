@@ -119,6 +119,9 @@ static string pName = "";
 public static bool WriteImageFile(Texture2D nTex, string nAddress) {
   byte[] outBytes = nTex.EncodeToPNG();
   if (outBytes != null) {
+    string lPath = Application.dataPath + nAddress;
+    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(lPath));
+    System.IO.File.WriteAllBytes(lPath, outBytes);
   } 
  return true; 
 }

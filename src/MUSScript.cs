@@ -8,7 +8,7 @@ using Hashtable = System.Collections.Hashtable;
 public class MUSScript : MonoBehaviour, IPhotonPeerListener
 {
 
-    public const string pServer = "203.0.113.10:5055";
+    public static readonly string pServer = Environment.GetEnvironmentVariable("MUS_SERVER") ?? "203.0.113.10:5055";
     public const string LobbyForGame = "flylikeabird_lobby";
 
     // event constants, which are defined by the server-lite-script and must be used for OpRaiseEvent

@@ -348,7 +348,10 @@ public class WayPoint : TilerScript
 		foreach ( WayPoint tWay in gWayPoints )
 		{
 			tWay.GetDistances();
-			
+		}
+		
+		foreach ( WayPoint tWay in gWayPoints )
+		{
 			tWay.MeasurePointWeights();
 		}
 	}

@@ -1,0 +1,88 @@
+// The host: starts the game as Unity would, in a terminal. Commands on standard input:
+//   run N          run N frames (a frame is 0.05 s)
+//   click TEXT     click the button with that text, then run 2 frames
+//   hold KEY N     hold a key (a KeyCode name: UpArrow, Space, W, Mouse0...) for N frames
+//   type TEXT      type the text, a character a frame ("\n" for Return)
+//   mouse X Y      put the mouse at that screen point
+//   quit
+// It prints the screen's lines, and the bird's position, when they change.
+// `--android` starts it as an Android player.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	static string gShown = "";
+	static string gWhere = "";
+	static bool gListed;
+
+	public static void Main(string[] nArgs)
+	{
+		Scenes.Start(nArgs.Contains("--android"));
+		Run(3);
+		string tLine;
+		while (!Host.Quit && (tLine = Console.ReadLine()) != null)
+		{
+			string[] tWords = tLine.Trim().Split(' ', 2);
+			string tRest = tWords.Length > 1 ? tWords[1] : "";
+			switch (tWords[0])
+			{
+				case "run": Run(int.Parse(tRest)); break;
+				case "click": Host.Click(tRest); Run(2); break;
+				case "hold":
+					string[] tKey = tRest.Split(' ');
+					KeyCode tCode = Enum.Parse<KeyCode>(tKey[0]);
+					Host.Keys.Add(tCode);
+					Run(tKey.Length > 1 ? int.Parse(tKey[1]) : 1);
+					Host.Keys.Remove(tCode);
+					Run(1);
+					break;
+				case "type":
+					string tText = tRest.Replace("\\n", "\n");
+					Host.Type(tText);
+					Run(tText.Length + 1);
+					break;
+				case "mouse":
+					string[] tAt = tRest.Split(' ');
+					Host.MousePosition = new Vector3(float.Parse(tAt[0]), float.Parse(tAt[1]), 0);
+					break;
+				case "quit": Host.Quit = true; break;
+				case "": break;
+				default: Console.WriteLine("? commands: run N, click TEXT, hold KEY N, type TEXT, mouse X Y, quit"); break;
+			}
+		}
+	}
+
+	static void Run(int nFrames)
+	{
+		for (int i = 0; i < nFrames && !Host.Quit; i++)
+		{
+			Host.Frame();
+			Show();
+		}
+		string tWhere = GoodyScript.gThis == null ? "" : "bird at " + GoodyScript.gThis.transform.position;
+		if (tWhere != gWhere && tWhere != "") Console.WriteLine(tWhere);
+		gWhere = tWhere;
+	}
+
+	static void Show()
+	{
+		string tScreen = string.Join("\n", Host.Lines.Where(l => !l.StartsWith("<")));
+		if (tScreen != gShown)
+		{
+			gShown = tScreen;
+			Console.WriteLine("---- screen (" + Application.loadedLevelName + ", " + GameScript.gState + ")");
+			Console.WriteLine(tScreen);
+		}
+		if (GameScript.gState != "Play") gListed = false;
+		else if (!gListed && GoodyScript.gThis != null)
+		{
+			gListed = true;
+			Console.WriteLine("---- " + Application.loadedLevelName + ": a " + GameScript.gMySpecies + " at " + GoodyScript.gThis.transform.position);
+			Console.WriteLine("food at " + FoodScript.gThis.transform.position + ", veg at " + FoodVegScript.gThis.transform.position
+				+ ", meat at " + FoodMeatScript.gThis.transform.position + ", twig at " + twigScript.gThis.transform.position);
+			Console.WriteLine(NewFolkScript.gFolks.Count + " people: " + string.Join(", ", NewFolkScript.gFolks.Cast<NewFolkScript>().Select(f => f.transform.position)));
+		}
+	}
+}

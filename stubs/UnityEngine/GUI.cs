@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine's immediate GUI, as text: each frame's Label, Button, TextArea and
+// DrawTexture calls make the screen's lines (Host.Lines); a button returns true when the host
+// clicked its text (or its style or texture name, for a button with no text).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+
+	public class Event
+	{
+		public static Event current = new Event();
+		public char character;
+		public KeyCode keyCode;
+	}
+
+	public class GUIContent
+	{
+		public string text = "";
+		public Texture image;
+		public GUIContent(string nText) { text = nText; }
+		public GUIContent(Texture nImage) { image = nImage; }
+	}
+
+	public static class GUI
+	{
+		static List<string> gLines = new List<string>();
+		static string gNextName = "";
+		static string gFocus = "";
+
+		public static GUISkin skin;
+		public static Color color = Color.white;
+		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static bool enabled = true;
+		public static int depth;
+
+		internal static void BeginFrame() { gLines = new List<string>(); }
+		internal static void EndFrame() { Host.Lines = gLines; }
+
+		static string Styled(string nText, GUIStyle nStyle)
+		{
+			return nStyle == null || nStyle.name == "" ? nText : "(" + nStyle.name + ") " + nText;
+		}
+
+		public static void Label(Rect nRect, string nText) { Label(nRect, nText, (GUIStyle)null); }
+		public static void Label(Rect nRect, string nText, GUIStyle nStyle) { gLines.Add(Styled(nText, nStyle)); }
+		public static void Label(Rect nRect, Texture nImage) { DrawTexture(nRect, nImage); }
+
+		public static bool Button(Rect nRect, string nText) { return Button(nRect, nText, (GUIStyle)null); }
+		public static bool Button(Rect nRect, Texture nImage) { return Button(nRect, nImage == null ? "" : nImage.name, (GUIStyle)null); }
+		public static bool Button(Rect nRect, Texture nImage, GUIStyle nStyle) { return Button(nRect, nImage == null ? "" : nImage.name, nStyle); }
+		public static bool Button(Rect nRect, GUIContent nContent) { return Button(nRect, nContent.image != null ? nContent.image.name : nContent.text, (GUIStyle)null); }
+
+		public static bool Button(Rect nRect, string nText, GUIStyle nStyle)
+		{
+			string tName = nText == "" && nStyle != null ? nStyle.name : nText;
+			gLines.Add("[" + tName + "]");
+			if (Host.gClick == null || Host.gClick != tName) return false;
+			Host.gClick = null;
+			return true;
+		}
+
+		public static void DrawTexture(Rect nRect, Texture nImage) { DrawTexture(nRect, nImage, ScaleMode.StretchToFill, true, 0f); }
+
+		public static void DrawTexture(Rect nRect, Texture nImage, ScaleMode nMode, bool nAlpha, float nAspect)
+		{
+			if (nImage != null && !string.IsNullOrEmpty(nImage.name)) gLines.Add("<" + nImage.name + ">");
+		}
+
+		// Typed characters arrive one a frame through Event.current.character.
+		public static string TextArea(Rect nRect, string nText)
+		{
+			char tChar = Event.current.character;
+			if (tChar == '\b' && nText.Length > 0) nText = nText.Substring(0, nText.Length - 1);
+			else if (tChar != '\0' && tChar != '\b') nText += tChar;
+			gLines.Add("{" + nText + "}");
+			return nText;
+		}
+
+		public static string TextField(Rect nRect, string nText) { return TextArea(nRect, nText); }
+
+		public static float HorizontalSlider(Rect nRect, float nValue, float nLeft, float nRight) { return nValue; }
+
+		public static void SetNextControlName(string nName) { gNextName = nName; }
+		public static void FocusControl(string nName) { gFocus = nName; }
+		public static string GetNameOfFocusedControl() { return gFocus; }
+	}
+
+	public static class GUIUtility
+	{
+		public static void RotateAroundPivot(float nAngle, Vector2 nPivot)
+		{
+			Vector3 tPivot = new Vector3(nPivot.x, nPivot.y, 0f);
+			GUI.matrix = Matrix4x4.TRS(tPivot, Quaternion.Euler(0f, 0f, nAngle), Vector3.one)
+				* Matrix4x4.TRS(-tPivot, Quaternion.identity, Vector3.one) * GUI.matrix;
+		}
+	}
+}
