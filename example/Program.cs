@@ -1,6 +1,6 @@
 // The host: starts the game as Unity would, in a terminal. Commands on standard input:
 //   run N          run N frames (a frame is 0.05 s)
-//   click TEXT     click the button with that text, then run 2 frames
+//   click TEXT     click the button with that text, then run 3 frames
 //   hold KEY N     hold a key (a KeyCode name: UpArrow, Space, W, Mouse0...) for N frames
 //   type TEXT      type the text, a character a frame ("\n" for Return)
 //   mouse X Y      put the mouse at that screen point
@@ -29,7 +29,7 @@ public static class Program
 			switch (tWords[0])
 			{
 				case "run": Run(int.Parse(tRest)); break;
-				case "click": Host.Click(tRest); Run(2); break;
+				case "click": Host.Click(tRest); Run(3); break;
 				case "hold":
 					string[] tKey = tRest.Split(' ');
 					KeyCode tCode = Enum.Parse<KeyCode>(tKey[0]);

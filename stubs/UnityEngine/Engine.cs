@@ -27,6 +27,7 @@ namespace UnityEngine
 		public static HashSet<int> MogaKeys = new HashSet<int>();
 		public static Dictionary<int, float> MogaAxes = new Dictionary<int, float>();
 		public static int AdvertsShown;
+		public static List<Exception> Errors = new List<Exception>();
 		internal static string gClick;
 		internal static Queue<char> gTyped = new Queue<char>();
 		internal static string gLevel;
@@ -68,6 +69,7 @@ namespace UnityEngine
 			MogaKeys.Clear();
 			MogaAxes.Clear();
 			gTyped.Clear();
+			Errors.Clear();
 			gClick = gLevel = null;
 			Quit = false;
 		}

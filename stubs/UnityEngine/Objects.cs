@@ -420,8 +420,14 @@ namespace UnityEngine
 			MethodInfo tMethod = Method(nComp.GetType(), nName);
 			if (tMethod == null || tMethod.GetParameters().Length > 0) return;
 			object tResult;
+			// As in Unity, a script's exception is logged and the frame goes on.
 			try { tResult = tMethod.Invoke(nComp, null); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e)
+			{
+				Host.Errors.Add(e.InnerException);
+				Host.Print(e.InnerException.ToString());
+				return;
+			}
 			if (tResult is IEnumerator tRoutine && nComp is MonoBehaviour tMono) tMono.StartCoroutine(tRoutine);
 		}
 

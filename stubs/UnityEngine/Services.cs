@@ -20,17 +20,16 @@ namespace UnityEngine
 	}
 
 	// The GET goes out at once; isDone turns true when the answer (or the failure) is in.
-	// HttpClient follows the standard HTTP_PROXY setting.
+	// HttpClient follows the standard HTTP_PROXY setting (or HttpClient.DefaultProxy as set then).
 	public class WWW : IDisposable
 	{
-		static HttpClient gClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		Task<string> pTask;
 		public string url;
 
 		public WWW(string nUrl)
 		{
 			url = nUrl;
-			pTask = gClient.GetStringAsync(nUrl);
+			pTask = new HttpClient { Timeout = TimeSpan.FromSeconds(30) }.GetStringAsync(nUrl);
 		}
 
 		public bool isDone { get { return pTask.IsCompleted; } }
