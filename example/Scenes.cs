@@ -23,6 +23,8 @@ public static class Scenes
 
 	public static void Fill(string nLevel)
 	{
+		// MogaMelvatro isn't kept across loads, so each scene holds its own.
+		new GameObject("Moga").AddComponent<MogaMelvatro>();
 		if (nLevel == "titles")
 		{
 			new GameObject("Menu").AddComponent<FrontMenuScript>();

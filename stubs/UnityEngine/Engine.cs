@@ -70,6 +70,7 @@ namespace UnityEngine
 			MogaAxes.Clear();
 			gTyped.Clear();
 			Errors.Clear();
+			AdvertsShown = 0;
 			gClick = gLevel = null;
 			Quit = false;
 		}
