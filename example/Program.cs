@@ -58,8 +58,11 @@ public static class Program
 	{
 		for (int i = 0; i < nFrames && !Host.Quit; i++)
 		{
+			// Frames keep to real time, as Unity's do, so the network keeps up.
+			System.Diagnostics.Stopwatch tClock = System.Diagnostics.Stopwatch.StartNew();
 			Host.Frame();
 			Show();
+			System.Threading.Thread.Sleep(Math.Max(0, 50 - (int)tClock.ElapsedMilliseconds));
 		}
 		string tWhere = GoodyScript.gThis == null ? "" : "bird at " + GoodyScript.gThis.transform.position;
 		if (tWhere != gWhere && tWhere != "") Console.WriteLine(tWhere);
