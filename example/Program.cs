@@ -64,7 +64,8 @@ public static class Program
 			Show();
 			System.Threading.Thread.Sleep(Math.Max(0, 50 - (int)tClock.ElapsedMilliseconds));
 		}
-		string tWhere = GoodyScript.gThis == null ? "" : "bird at " + GoodyScript.gThis.transform.position;
+		string tWhere = GoodyScript.gThis == null ? "" : "bird at " + GoodyScript.gThis.transform.position
+			+ string.Concat(MUBirdScript.gMUBirds.Cast<MUBirdScript>().Select(b => ", " + b.pName + " at " + b.transform.position));
 		if (tWhere != gWhere && tWhere != "") Console.WriteLine(tWhere);
 		gWhere = tWhere;
 	}
