@@ -160,6 +160,31 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AndroidTouchFiresAndTheDialAndTheMogaPadSteer()
+	{
+		Game.Start(true);
+		Game.Click("Single-player");
+		Game.Click("Eagle");
+		Game.Click("cityscape");
+		Host.Frames(3);
+		GoodyScript.gPos = new Vector3(-10, 10, 0);
+		Host.MousePosition = new Vector3(Screen.width * 0.25f, Screen.height * 0.5f, 0);
+		Game.Hold(KeyCode.Mouse0, 1);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PooScript)));
+		float tDial = Screen.height * 0.15f;
+		Host.MousePosition = new Vector3(Screen.width - 10 - tDial * 0.4f, tDial + 10, 0);
+		Game.Hold(KeyCode.Mouse0, 10);
+		float tYaw = GoodyScript.gThis.transform.eulerAngles.y;
+		Assert.InRange(tYaw, 30, 60);
+		Host.MogaAxes[MogaMelvatro.AXIS_X] = -1f;
+		Host.Frames(10);
+		Host.MogaAxes.Clear();
+		Host.Frames(2);
+		Assert.InRange(GoodyScript.gThis.transform.eulerAngles.y, tYaw - 60, tYaw - 30);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void EscapeQuitsAtTheStart()
 	{
 		Game.Start();
