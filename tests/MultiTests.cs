@@ -16,7 +16,7 @@ using Hashtable = System.Collections.Hashtable;
 // the other player.
 public class MultiTests
 {
-	const byte TALK = 17, GOTCHA = 21, EDMOVER = 32, WHERE = 33, POO = 37;
+	const byte TALK = 17, DEAD = 18, GOTCHA = 21, HACK = 29, EDMOVER = 32, WHERE = 33, NEST = 34, POO = 37, FOOD = 39;
 
 	// MUSScript reads MUS_SERVER once, so it is set before any test can touch MUSScript: a port
 	// that was free when the tests began, where each test starts its own server.
@@ -119,6 +119,15 @@ public class MultiTests
 			JoinPal("cityscape1");
 			LogIn("Pigeon", "tester");
 			Until(() => Game.Shows("[hillscape1...0/20]"), "the room list");
+			// A full room is locked; the arrows page the list a room at a time.
+			MUSScript.gMaxPlayers = 1;
+			Host.Frame();
+			Assert.Contains("(LockedButton) cityscape1...FULL", Host.Lines);
+			MUSScript.gMaxPlayers = 20;
+			Game.Click("DownBut");
+			Assert.DoesNotContain("[cityscape1...1/20]", Host.Lines);
+			Assert.Contains("[cityscape3...0/20]", Host.Lines);
+			Game.Click("UpBut");
 			InRoom("cityscape1...1/20");
 			Assert.Equal("cityscape", Application.loadedLevelName);
 
@@ -136,6 +145,15 @@ public class MultiTests
 			MUBirdScript tBird = MUBirdScript.Find(pPal.Actor);
 			Assert.Equal("Pal", tBird.pName);
 			Assert.True((tBird.transform.position - new Vector3(20, 12, 20)).magnitude < 0.1f);
+
+			// The pal's nest shows here, and the food the pal ate moves here too.
+			pPal.Send(NEST, new Hashtable { { "action", "newnest" }, { "nestid", pPal.Actor }, { "state", 0 },
+				{ "pos", new float[] { 5, 0, 5 } }, { "rot", new float[] { 0, 0, 0 } }, { "species", "Eagle" } });
+			Until(() => NestScript.FindNest(pPal.Actor) != null, "the pal's nest");
+			pPal.Send(FOOD, new Hashtable { { "action", "gotfood" }, { "pos", new float[] { 7, 0, 7 } },
+				{ "nor", new float[] { 0, 1, 0 } }, { "type", 0 }, { "id", pPal.Actor } });
+			Until(() => FoodScript.IsMine(pPal.Actor), "the food to move");
+			Assert.Equal(new Vector3(7, 0, 7), FoodScript.gThis.transform.position);
 
 			pPal.Send(TALK, new Hashtable { { "talk", "Pal: Hello" } });
 			Until(() => Game.Shows("pal: hello"), "the talk");
@@ -197,6 +215,16 @@ public class MultiTests
 			pPal.Send(EDMOVER, new Hashtable { { "moverid", 0 }, { "type", "Butterfly" } });
 			Until(() => !tWing.gameObject.activeSelf, "the butterfly to go");
 			Assert.True(Game.Shows("Pal just ate a Butterfly"));
+
+			// Job 22: a poo with a NaN rotation gets its sender caught, and a HACK for this player
+			// ends the game, which tells the others it is dead.
+			pPal.Send(POO, new Hashtable { { "id", pPal.Actor }, { "pos", new float[] { 0, 5, 0 } },
+				{ "rot", new float[] { float.NaN, 0, 0 } }, { "low", 0f } });
+			Until(() => pPal.Got(HACK) != null, "HACK");
+			Assert.Equal(pPal.Actor, pPal.Got(HACK)["recipient"]);
+			pPal.Send(HACK, new Hashtable { { "recipient", GameScript.gID } });
+			Until(() => pPal.Got(DEAD) != null && GameScript.gState == "Game Over", "the game to end");
+			Assert.Null(GoodyScript.gThis);
 			Assert.Empty(Host.Errors);
 		}
 		finally
