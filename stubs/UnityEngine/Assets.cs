@@ -55,7 +55,6 @@ namespace UnityEngine
 		bool pOwn;
 
 		public Material sharedMaterial { get { return pShared[0]; } set { pShared = new[] { value }; pOwn = false; } }
-		public Material[] sharedMaterials { get { return pShared; } set { pShared = value; pOwn = false; } }
 
 		// As in Unity, reading .material gives this renderer its own copy.
 		public Material material
@@ -97,7 +96,6 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public bool HasProperty(string nName) { return pColors.ContainsKey(nName) || pTextures.ContainsKey(nName); }
 		public Color GetColor(string nName) { return pColors.TryGetValue(nName, out Color c) ? c : Color.white; }
 		public void SetColor(string nName, Color nColor) { pColors[nName] = nColor; }
@@ -138,8 +136,6 @@ namespace UnityEngine
 
 		public Color GetPixel(int nX, int nY) { return pPixels[nY * width + nX]; }
 		public void SetPixel(int nX, int nY, Color nColor) { pPixels[nY * width + nX] = nColor; }
-		public Color[] GetPixels() { return (Color[])pPixels.Clone(); }
-		public void SetPixels(Color[] nColors) { nColors.CopyTo(pPixels, 0); }
 
 		public void SetPixels(int nX, int nY, int nWidth, int nHeight, Color[] nColors)
 		{
@@ -231,13 +227,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
 		public bool isPlaying;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip nClip) { isPlaying = true; }
 	}
 
 	public class AnimationClip : Object { }
@@ -247,8 +239,6 @@ namespace UnityEngine
 		public string name;
 		public AnimationClip clip;
 		public float speed = 1f;
-		public float time;
-		public float weight;
 	}
 
 	// Keeps its clips' states and which one plays.
@@ -270,7 +260,6 @@ namespace UnityEngine
 
 		public void CrossFade(string nName) { Play(nName); }
 		public void CrossFade(string nName, float nFade) { Play(nName); }
-		public bool IsPlaying(string nName) { return playing == nName; }
 
 		internal override void Copied()
 		{

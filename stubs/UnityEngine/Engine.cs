@@ -92,7 +92,6 @@ namespace UnityEngine
 		public static string absoluteURL { get { return ""; } }
 		public static string srcValue { get { return ""; } }
 		public static string dataPath { get { return Host.DataPath; } }
-		public static bool isEditor { get { return false; } }
 
 		public static void LoadLevel(string nName) { Host.gLevel = nName; }
 
@@ -135,8 +134,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object nMessage) { Host.Print("" + nMessage); }
-		public static void LogWarning(object nMessage) { Log(nMessage); }
-		public static void LogError(object nMessage) { Log(nMessage); }
 	}
 
 	public static class PlayerPrefs
@@ -162,19 +159,12 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Prefs().Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(Host.PrefsPath)));
 			File.WriteAllText(Host.PrefsPath, JsonSerializer.Serialize(Prefs()));
 		}
 
-		internal static void Forget() { gPrefs = null; }
 	}
 
 	public enum KeyCode
@@ -188,22 +178,16 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static HashSet<KeyCode> gLast = new HashSet<KeyCode>();
 		static HashSet<KeyCode> gNow = new HashSet<KeyCode>();
 
 		internal static void BeginFrame()
 		{
-			gLast = gNow;
 			gNow = new HashSet<KeyCode>(Host.Keys);
 		}
 
 		public static bool GetKey(KeyCode nKey) { return gNow.Contains(nKey); }
-		public static bool GetKeyDown(KeyCode nKey) { return gNow.Contains(nKey) && !gLast.Contains(nKey); }
-		public static bool GetKeyUp(KeyCode nKey) { return !gNow.Contains(nKey) && gLast.Contains(nKey); }
 		public static bool GetMouseButton(int nButton) { return GetKey(KeyCode.Mouse0 + nButton); }
-		public static bool GetMouseButtonDown(int nButton) { return GetKeyDown(KeyCode.Mouse0 + nButton); }
 		public static Vector3 mousePosition { get { return Host.MousePosition; } }
-		public static bool anyKey { get { return gNow.Count > 0; } }
 	}
 
 	// Resources.Load reads src/Resources (copied beside the program): <path>.json is a prefab,

@@ -14,25 +14,13 @@ namespace UnityEngine
 		public KeyCode keyCode;
 	}
 
-	public class GUIContent
-	{
-		public string text = "";
-		public Texture image;
-		public GUIContent(string nText) { text = nText; }
-		public GUIContent(Texture nImage) { image = nImage; }
-	}
-
 	public static class GUI
 	{
 		static List<string> gLines = new List<string>();
-		static string gNextName = "";
-		static string gFocus = "";
 
 		public static GUISkin skin;
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static bool enabled = true;
-		public static int depth;
 
 		internal static void BeginFrame() { gLines = new List<string>(); }
 		internal static void EndFrame() { Host.Lines = gLines; }
@@ -49,7 +37,6 @@ namespace UnityEngine
 		public static bool Button(Rect nRect, string nText) { return Button(nRect, nText, (GUIStyle)null); }
 		public static bool Button(Rect nRect, Texture nImage) { return Button(nRect, nImage == null ? "" : nImage.name, (GUIStyle)null); }
 		public static bool Button(Rect nRect, Texture nImage, GUIStyle nStyle) { return Button(nRect, nImage == null ? "" : nImage.name, nStyle); }
-		public static bool Button(Rect nRect, GUIContent nContent) { return Button(nRect, nContent.image != null ? nContent.image.name : nContent.text, (GUIStyle)null); }
 
 		public static bool Button(Rect nRect, string nText, GUIStyle nStyle)
 		{
@@ -81,9 +68,8 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(Rect nRect, float nValue, float nLeft, float nRight) { return nValue; }
 
-		public static void SetNextControlName(string nName) { gNextName = nName; }
-		public static void FocusControl(string nName) { gFocus = nName; }
-		public static string GetNameOfFocusedControl() { return gFocus; }
+		public static void SetNextControlName(string nName) { }
+		public static void FocusControl(string nName) { }
 	}
 
 	public static class GUIUtility

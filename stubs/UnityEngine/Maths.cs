@@ -46,10 +46,6 @@ namespace UnityEngine
 			nT = Mathf.Clamp01(nT);
 			return new Vector3(nA.x + (nB.x - nA.x) * nT, nA.y + (nB.y - nA.y) * nT, nA.z + (nB.z - nA.z) * nT);
 		}
-		public static float Angle(Vector3 nFrom, Vector3 nTo)
-		{
-			return (float)System.Math.Acos(Mathf.Clamp(Dot(nFrom.normalized, nTo.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-		}
 
 		public static Vector3 operator +(Vector3 nA, Vector3 nB) { return new Vector3(nA.x + nB.x, nA.y + nB.y, nA.z + nB.z); }
 		public static Vector3 operator -(Vector3 nA, Vector3 nB) { return new Vector3(nA.x - nB.x, nA.y - nB.y, nA.z - nB.z); }
@@ -93,10 +89,6 @@ namespace UnityEngine
 		{
 			nT = Mathf.Clamp01(nT);
 			return new Vector2(nA.x + (nB.x - nA.x) * nT, nA.y + (nB.y - nA.y) * nT);
-		}
-		public static float Angle(Vector2 nFrom, Vector2 nTo)
-		{
-			return (float)System.Math.Acos(Mathf.Clamp(Dot(nFrom.normalized, nTo.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
 		public static Vector2 operator +(Vector2 nA, Vector2 nB) { return new Vector2(nA.x + nB.x, nA.y + nB.y); }
@@ -207,18 +199,6 @@ namespace UnityEngine
 			return new Quaternion(tQ.x / tLen, tQ.y / tLen, tQ.z / tLen, tQ.w / tLen);
 		}
 
-		public static Quaternion Slerp(Quaternion nA, Quaternion nB, float nT)
-		{
-			nT = Mathf.Clamp01(nT);
-			float tCos = Dot(nA, nB);
-			if (tCos < 0f) { tCos = -tCos; nB = new Quaternion(-nB.x, -nB.y, -nB.z, -nB.w); }
-			if (tCos > 0.9995f) return Lerp(nA, nB, nT);
-			float tAngle = (float)System.Math.Acos(tCos);
-			float tSin = (float)System.Math.Sin(tAngle);
-			float tA = (float)System.Math.Sin((1f - nT) * tAngle) / tSin;
-			float tB = (float)System.Math.Sin(nT * tAngle) / tSin;
-			return new Quaternion(nA.x * tA + nB.x * tB, nA.y * tA + nB.y * tB, nA.z * tA + nB.z * tB, nA.w * tA + nB.w * tB);
-		}
 
 		public static Quaternion operator *(Quaternion nA, Quaternion nB)
 		{
@@ -254,7 +234,6 @@ namespace UnityEngine
 		public static float Sin(float nF) { return (float)System.Math.Sin(nF); }
 		public static float Cos(float nF) { return (float)System.Math.Cos(nF); }
 		public static float Atan2(float nY, float nX) { return (float)System.Math.Atan2(nY, nX); }
-		public static float Sqrt(float nF) { return (float)System.Math.Sqrt(nF); }
 		public static float Abs(float nF) { return System.Math.Abs(nF); }
 		public static int Abs(int nI) { return System.Math.Abs(nI); }
 		public static float Min(float nA, float nB) { return nA < nB ? nA : nB; }
@@ -266,12 +245,7 @@ namespace UnityEngine
 		public static float Clamp01(float nF) { return nF < 0f ? 0f : nF > 1f ? 1f : nF; }
 		public static float Lerp(float nA, float nB, float nT) { return nA + (nB - nA) * Clamp01(nT); }
 		public static float Round(float nF) { return (float)System.Math.Round(nF); }
-		public static float Floor(float nF) { return (float)System.Math.Floor(nF); }
-		public static float Repeat(float nT, float nLength) { return nT - Floor(nT / nLength) * nLength; }
-		public static bool Approximately(float nA, float nB)
-		{
-			return Abs(nB - nA) < Max(1E-06f * Max(Abs(nA), Abs(nB)), 1.17549435E-38f * 8f);
-		}
+		public static float Repeat(float nT, float nLength) { return nT - (float)System.Math.Floor(nT / nLength) * nLength; }
 	}
 
 	public static class Random
@@ -302,11 +276,6 @@ namespace UnityEngine
 		public Color(float nR, float nG, float nB) { r = nR; g = nG; b = nB; a = 1f; }
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static bool operator ==(Color nA, Color nB)
 		{
@@ -324,15 +293,8 @@ namespace UnityEngine
 
 		public Rect(float nX, float nY, float nWidth, float nHeight) { x = nX; y = nY; width = nWidth; height = nHeight; }
 
-		public float xMin { get { return x; } set { float tMax = xMax; x = value; width = tMax - x; } }
-		public float yMin { get { return y; } set { float tMax = yMax; y = value; height = tMax - y; } }
 		public float xMax { get { return x + width; } set { width = value - x; } }
 		public float yMax { get { return y + height; } set { height = value - y; } }
-
-		public bool Contains(Vector2 nPoint)
-		{
-			return nPoint.x >= xMin && nPoint.x < xMax && nPoint.y >= yMin && nPoint.y < yMax;
-		}
 	}
 
 	public struct Matrix4x4
@@ -389,13 +351,6 @@ namespace UnityEngine
 				for (int tCol = 0; tCol < 4; tCol++)
 					tM[tRow, tCol] = nA[tRow, 0] * nB[0, tCol] + nA[tRow, 1] * nB[1, tCol] + nA[tRow, 2] * nB[2, tCol] + nA[tRow, 3] * nB[3, tCol];
 			return tM;
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 nP)
-		{
-			return new Vector3(m00 * nP.x + m01 * nP.y + m02 * nP.z + m03,
-				m10 * nP.x + m11 * nP.y + m12 * nP.z + m13,
-				m20 * nP.x + m21 * nP.y + m22 * nP.z + m23);
 		}
 	}
 

@@ -39,8 +39,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object nObj) { if (!IsNull(nObj)) Scene.gDoomed.Add(nObj); }
 
-		public static void Destroy(Object nObj, float nDelay) { Destroy(nObj); }
-
 		public static void DestroyImmediate(Object nObj) { Scene.Kill(nObj); }
 
 		public static void DontDestroyOnLoad(Object nObj)
@@ -64,6 +62,7 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).FirstOrDefault() as T; }
+
 	}
 
 	public class GameObject : Object
@@ -137,23 +136,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type nType)
-		{
-			return pComps.Where(c => nType.IsInstanceOfType(c) && !c.pDead).ToArray();
-		}
-
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			T tGot = GetComponent<T>();
-			if (tGot != null) return tGot;
-			foreach (Transform tChild in pTrans.pChildren)
-			{
-				tGot = tChild.gameObject.GetComponentInChildren<T>();
-				if (tGot != null) return tGot;
-			}
-			return null;
-		}
-
 		public void SendMessage(string nMethod) { SendMessage(nMethod, null); }
 
 		public void SendMessage(string nMethod, object nValue)
@@ -186,7 +168,6 @@ namespace UnityEngine
 		public Component GetComponent(Type nType) { return pGo.GetComponent(nType); }
 		public T GetComponent<T>() where T : Component { return pGo.GetComponent<T>(); }
 		public Component GetComponent(string nClass) { return pGo.GetComponent(nClass); }
-		public T GetComponentInChildren<T>() where T : Component { return pGo.GetComponentInChildren<T>(); }
 		public void SendMessage(string nMethod) { pGo.SendMessage(nMethod); }
 		public void SendMessage(string nMethod, object nValue) { pGo.SendMessage(nMethod, nValue); }
 
@@ -211,26 +192,9 @@ namespace UnityEngine
 			return tRoutine;
 		}
 
-		public void StopAllCoroutines() { Scene.gRoutines.RemoveAll(r => r.pOwner == this); }
-
-		public void Invoke(string nMethod, float nDelay) { StartCoroutine(Later(nMethod, nDelay)); }
-
-		IEnumerator Later(string nMethod, float nDelay)
-		{
-			yield return new WaitForSeconds(nDelay);
-			Scene.Call(this, nMethod);
-		}
-
-		public static void print(object nMessage) { Debug.Log(nMessage); }
 	}
 
 	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction
-	{
-		internal float pUntil;
-		public WaitForSeconds(float nSecs) { pUntil = Time.time + nSecs; }
-	}
 
 	public class Coroutine : YieldInstruction
 	{
@@ -249,7 +213,6 @@ namespace UnityEngine
 			while (pStack.Count > 0)
 			{
 				object tWait = pStack.Peek().Current;
-				if (tWait is WaitForSeconds tSecs && Time.time < tSecs.pUntil) return true;
 				if (tWait is WWW tWWW && !tWWW.isDone) return true;
 				if (!pStack.Peek().MoveNext())
 				{
@@ -298,8 +261,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return pParent == null ? this : pParent.root; } }
-		public int childCount { get { return pChildren.Count; } }
-		public Transform GetChild(int nIndex) { return pChildren[nIndex]; }
 		public IEnumerator GetEnumerator() { return pChildren.ToList().GetEnumerator(); }
 
 		public Vector3 lossyScale
@@ -324,7 +285,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -341,9 +301,6 @@ namespace UnityEngine
 			Vector3 tScale = lossyScale;
 			return new Vector3(tLocal.x / tScale.x, tLocal.y / tScale.y, tLocal.z / tScale.z);
 		}
-
-		public Vector3 TransformDirection(Vector3 nDir) { return rotation * nDir; }
-		public Vector3 InverseTransformDirection(Vector3 nDir) { return Quaternion.Inverse(rotation) * nDir; }
 
 		public Transform Find(string nPath)
 		{
@@ -377,8 +334,6 @@ namespace UnityEngine
 			if (nSpace == Space.Self) localRotation = localRotation * Quaternion.Euler(nEuler);
 			else rotation = Quaternion.Euler(nEuler) * rotation;
 		}
-
-		public void Translate(Vector3 nMove) { position += rotation * nMove; }
 	}
 
 	public enum Space { World, Self }

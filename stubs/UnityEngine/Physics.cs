@@ -136,7 +136,6 @@ namespace UnityEngine
 		public float height = 2f;
 		public Vector3 center;
 		public CollisionFlags collisionFlags;
-		public bool isGrounded;
 
 		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
 
