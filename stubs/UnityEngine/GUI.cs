@@ -32,11 +32,9 @@ namespace UnityEngine
 
 		public static void Label(Rect nRect, string nText) { Label(nRect, nText, (GUIStyle)null); }
 		public static void Label(Rect nRect, string nText, GUIStyle nStyle) { gLines.Add(Styled(nText, nStyle)); }
-		public static void Label(Rect nRect, Texture nImage) { DrawTexture(nRect, nImage); }
 
 		public static bool Button(Rect nRect, string nText) { return Button(nRect, nText, (GUIStyle)null); }
 		public static bool Button(Rect nRect, Texture nImage) { return Button(nRect, nImage == null ? "" : nImage.name, (GUIStyle)null); }
-		public static bool Button(Rect nRect, Texture nImage, GUIStyle nStyle) { return Button(nRect, nImage == null ? "" : nImage.name, nStyle); }
 
 		public static bool Button(Rect nRect, string nText, GUIStyle nStyle)
 		{

@@ -414,7 +414,7 @@ namespace UnityEngine
 				if (!Runs(tRoutine.pOwner) || !tRoutine.Step()) gRoutines.Remove(tRoutine);
 			foreach (MonoBehaviour tMono in tAll) if (tMono.pStarted && Runs(tMono)) Call(tMono, "LateUpdate");
 			GUI.BeginFrame();
-			foreach (MonoBehaviour tMono in Behaviours()) if (tMono.pStarted && Runs(tMono))
+			foreach (MonoBehaviour tMono in tAll) if (tMono.pStarted && Runs(tMono))
 			{
 				GUI.matrix = Matrix4x4.identity;
 				GUI.color = Color.white;

@@ -92,38 +92,46 @@ namespace UnityEngine
 
 		internal override Bounds LocalBounds { get { return sharedMesh == null ? base.LocalBounds : sharedMesh.bounds; } }
 
-		// The box first, then the nearest triangle, with its texture coordinate.
+		// The box first, then the nearest triangle, with its texture coordinate. The ray goes into
+		// the mesh's space once; a point's parameter along it is the same in both spaces.
 		internal override bool Hit(Ray nRay, float nMax, out RaycastHit nHit)
 		{
 			if (!base.Hit(nRay, nMax, out nHit)) return false;
-			bool tAny = false;
+			Vector3 tOrigin = transform.InverseTransformPoint(nRay.origin);
+			Vector3 tDir = transform.InverseTransformPoint(nRay.origin + nRay.direction) - tOrigin;
+			Vector3[] tVerts = sharedMesh.vertices;
 			int[] tTris = sharedMesh.triangles;
+			int tBest = -1;
+			float tBestT = nMax, tBestU = 0f, tBestV = 0f;
 			for (int i = 0; i + 2 < tTris.Length; i += 3)
 			{
-				Vector3 a = transform.TransformPoint(sharedMesh.vertices[tTris[i]]);
-				Vector3 b = transform.TransformPoint(sharedMesh.vertices[tTris[i + 1]]);
-				Vector3 c = transform.TransformPoint(sharedMesh.vertices[tTris[i + 2]]);
-				Vector3 tE1 = b - a, tE2 = c - a;
-				Vector3 tP = Vector3.Cross(nRay.direction, tE2);
+				Vector3 a = tVerts[tTris[i]];
+				Vector3 tE1 = tVerts[tTris[i + 1]] - a, tE2 = tVerts[tTris[i + 2]] - a;
+				Vector3 tP = Vector3.Cross(tDir, tE2);
 				float tDet = Vector3.Dot(tE1, tP);
 				if (Mathf.Abs(tDet) < 1e-9f) continue;
-				Vector3 tS = nRay.origin - a;
+				Vector3 tS = tOrigin - a;
 				float u = Vector3.Dot(tS, tP) / tDet;
 				if (u < 0f || u > 1f) continue;
 				Vector3 tQ = Vector3.Cross(tS, tE1);
-				float v = Vector3.Dot(nRay.direction, tQ) / tDet;
+				float v = Vector3.Dot(tDir, tQ) / tDet;
 				if (v < 0f || u + v > 1f) continue;
 				float t = Vector3.Dot(tE2, tQ) / tDet;
-				if (t < 0f || t > nMax || (tAny && t >= nHit.distance)) continue;
-				Vector3 tNormal = Vector3.Cross(tE1, tE2).normalized;
-				if (Vector3.Dot(tNormal, nRay.direction) > 0f) tNormal = -tNormal;
-				Vector2 tUV = Vector2.zero;
-				if (sharedMesh.uv.Length == sharedMesh.vertices.Length)
-					tUV = sharedMesh.uv[tTris[i]] * (1f - u - v) + sharedMesh.uv[tTris[i + 1]] * u + sharedMesh.uv[tTris[i + 2]] * v;
-				nHit = new RaycastHit { point = nRay.GetPoint(t), normal = tNormal, distance = t, collider = this, textureCoord = tUV };
-				tAny = true;
+				if (t < 0f || t > tBestT || (tBest >= 0 && t == tBestT)) continue;
+				tBest = i;
+				tBestT = t;
+				tBestU = u;
+				tBestV = v;
 			}
-			return tAny;
+			if (tBest < 0) return false;
+			Vector3 tA = transform.TransformPoint(tVerts[tTris[tBest]]);
+			Vector3 tNormal = Vector3.Cross(transform.TransformPoint(tVerts[tTris[tBest + 1]]) - tA, transform.TransformPoint(tVerts[tTris[tBest + 2]]) - tA).normalized;
+			if (Vector3.Dot(tNormal, nRay.direction) > 0f) tNormal = -tNormal;
+			Vector2 tUV = Vector2.zero;
+			if (sharedMesh.uv.Length == tVerts.Length)
+				tUV = sharedMesh.uv[tTris[tBest]] * (1f - tBestU - tBestV) + sharedMesh.uv[tTris[tBest + 1]] * tBestU + sharedMesh.uv[tTris[tBest + 2]] * tBestV;
+			nHit = new RaycastHit { point = nRay.GetPoint(tBestT), normal = tNormal, distance = tBestT, collider = this, textureCoord = tUV };
+			return true;
 		}
 	}
 
