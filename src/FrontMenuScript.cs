@@ -75,9 +75,9 @@ public class FrontMenuScript : MonoBehaviour
                         pMogaIndex++;
                         if (pMogaIndex >= pChoices.Length)
                         {
-                            pMogaIndex = -1;
+                            pMogaIndex = 0;
                         }
-                        else if (pAllowed[pMogaIndex])
+                        if (pAllowed[pMogaIndex])
                         {
                             break;
                         }
@@ -92,7 +92,7 @@ public class FrontMenuScript : MonoBehaviour
                         {
                             pMogaIndex = pChoices.Length - 1;
                         }
-                        else if (pAllowed[pMogaIndex])
+                        if (pAllowed[pMogaIndex])
                         {
                             break;
                         }

@@ -185,6 +185,26 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void KeyMenuWrapsPastEitherEnd()
+	{
+		Game.Start();
+		Game.Hold(KeyCode.UpArrow, 2);
+		Host.Frames(2);
+		Game.Hold(KeyCode.UpArrow, 2);
+		Assert.Contains("(MogaBut) More games", Host.Lines);
+		Game.Click("Instructions");
+		for (int i = 0; i < 2; i++)
+		{
+			Game.Hold(KeyCode.DownArrow, 2);
+			Host.Frames(2);
+		}
+		Game.Hold(KeyCode.JoystickButton0, 2);
+		Host.Frames(2);
+		Assert.Empty(Host.Errors);
+		Assert.Equal("Splash", GameScript.gState);
+	}
+
+	[Fact]
 	public void EscapeQuitsAtTheStart()
 	{
 		Game.Start();
