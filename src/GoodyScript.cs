@@ -13,7 +13,7 @@ public class GoodyScript : MonoBehaviour
 	
 	public float           pPower = 50f;
 	
-	public float           pGravity = 2.5f;
+	public float           pGravity = 5f;
 	
 	public float           pDrag = 2f;
 	

@@ -41,9 +41,9 @@ public class BirdTests
 		Vector3 tFrom = GoodyScript.gPos;
 		Host.Frames(20);
 		Assert.True(GoodyScript.gPos.x > tFrom.x + 1, "flies forward, now along +x");
-		Assert.True(GoodyScript.gPos.y > tFrom.y, "no keys: a slow climb");
+		Assert.Equal(tFrom.y, GoodyScript.gPos.y, 1);
 		tFrom = GoodyScript.gPos;
-		Game.Hold(KeyCode.DownArrow, 20);
+		Game.Hold(KeyCode.DownArrow, 40);
 		float tClimb = GoodyScript.gPos.y - tFrom.y;
 		Assert.True(tClimb > 3, "pulling back climbs: " + tClimb);
 		Game.Hold(KeyCode.UpArrow, 100);
@@ -250,8 +250,8 @@ public class BirdTests
 		Game.Hold(KeyCode.W, 60);
 		Assert.InRange(GoodyScript.gPos.z, -18.6f, -18.2f);
 		Assert.Equal(3, Hud("Lives"));
-		Put(-10, -1, -26);
-		Game.Hold(KeyCode.S, 4);
+		Put(-10, -1, -22);
+		Game.Hold(KeyCode.S, 40);
 		Host.Frames(60);
 		Assert.True(GoodyScript.gPos.z < -18.2f);
 		Assert.True(Game.Shows("You banged into something too fast"));
