@@ -670,7 +670,7 @@ public class FrontMenuScript : MonoBehaviour
                 GUI.Label(q, pChoices[i], "LockedButton");           
                 if (gKeyMenu && pMogaIndex == i)
                 {
-                    if (MogaMelvatro.gPushDown)
+                    if (MogaMelvatro.gPushDown || pMogaIndex == 0)
                     {
                         pMogaIndex++;
                     }

@@ -157,6 +157,11 @@ public class MenuTests
 		Assert.True(GameScript.gMultiPlayer);
 		Host.MogaKeys.Clear();
 		Host.Frames(2);
+		// The lite bird menu's first entry is locked: fire there chooses nothing.
+		Host.MogaKeys.Add(MogaMelvatro.KEYCODE_BUTTON_A);
+		Host.Frames(2);
+		Assert.Equal("Choose bird", GameScript.gState);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
