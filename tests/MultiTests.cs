@@ -118,7 +118,7 @@ public class MultiTests
 		{
 			JoinPal("cityscape1");
 			LogIn("Pigeon", "tester");
-			Until(() => Game.Shows("[hillscape1...0/20]"), "the room list");
+			Until(() => Game.Shows("[cityscape1...1/20]"), "the room list");
 			// A full room is locked; the arrows page the list a room at a time.
 			MUSScript.gMaxPlayers = 1;
 			Host.Frame();
