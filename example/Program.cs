@@ -2,8 +2,12 @@
 //   run N          run N frames (a frame is 0.05 s)
 //   click TEXT     click the button with that text, then run 3 frames
 //   hold KEY N     hold a key (a KeyCode name: UpArrow, Space, W, Mouse0...) for N frames
-//   type TEXT      type the text, a character a frame ("\n" for Return)
+//   type TEXT      type the text, a character a frame ("\n" for Return, "\b" for Backspace)
 //   mouse X Y      put the mouse at that screen point
+//   pad CODE N     hold a MOGA pad button (MogaMelvatro's KEYCODE_BUTTON_A...) for N frames
+//   pad AXIS V N   set a MOGA pad axis (MogaMelvatro's AXIS_X...) to V for N frames
+//   slide VALUE    the value that the next slider returns
+//   scene          print each live object, and the textures drawn this frame
 //   quit
 // It prints the screen's lines, and the bird's position, when they change.
 // `--android` starts it as an Android player.
@@ -39,7 +43,7 @@ public static class Program
 					Run(1);
 					break;
 				case "type":
-					string tText = tRest.Replace("\\n", "\n");
+					string tText = tRest.Replace("\\n", "\n").Replace("\\b", "\b");
 					Host.Type(tText);
 					Run(tText.Length + 1);
 					break;
@@ -47,9 +51,21 @@ public static class Program
 					string[] tAt = tRest.Split(' ');
 					Host.MousePosition = new Vector3(float.Parse(tAt[0]), float.Parse(tAt[1]), 0);
 					break;
+				case "pad":
+					string[] tPad = tRest.Split(' ');
+					int tPadCode = (int)typeof(MogaMelvatro).GetField(tPad[0]).GetValue(null);
+					if (tPad[0].StartsWith("AXIS")) Host.MogaAxes[tPadCode] = float.Parse(tPad[1]);
+					else Host.MogaKeys.Add(tPadCode);
+					Run(int.Parse(tPad[tPad.Length - 1]));
+					Host.MogaAxes.Remove(tPadCode);
+					Host.MogaKeys.Remove(tPadCode);
+					Run(1);
+					break;
+				case "slide": Host.Slide(float.Parse(tRest)); break;
+				case "scene": PrintScene(); break;
 				case "quit": Host.Quit = true; break;
 				case "": break;
-				default: Console.WriteLine("? commands: run N, click TEXT, hold KEY N, type TEXT, mouse X Y, quit"); break;
+				default: Console.WriteLine("? commands: run N, click TEXT, hold KEY N, type TEXT, mouse X Y, pad CODE N, pad AXIS V N, slide VALUE, scene, quit"); break;
 			}
 		}
 	}
@@ -68,6 +84,18 @@ public static class Program
 			+ string.Concat(MUBirdScript.gMUBirds.Cast<MUBirdScript>().Select(b => ", " + b.pName + " at " + b.transform.position));
 		if (tWhere != gWhere && tWhere != "") Console.WriteLine(tWhere);
 		gWhere = tWhere;
+	}
+
+	// Each live object: name, position, y rotation, and whether its renderer shows with its colour's alpha.
+	static void PrintScene()
+	{
+		foreach (GameObject tGo in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			Renderer tLook = tGo.renderer;
+			Console.WriteLine(tGo.name + " at " + tGo.transform.position + " y " + Mathf.Round(tGo.transform.eulerAngles.y)
+				+ (tLook == null ? "" : (tLook.enabled ? " shows" : " hidden") + " alpha " + tLook.sharedMaterial.color.a.ToString("0.00")));
+		}
+		foreach (string tDrawn in Host.Lines.Where(l => l.StartsWith("<"))) Console.WriteLine(tDrawn);
 	}
 
 	static void Show()

@@ -86,6 +86,20 @@ public static class Scenes
 		tBugScript.pRoam = 3;
 		tBugScript.pGoneTime = 20;
 
+		// A building to bang into, a poster and a tree, off the car's lane and the bird's start.
+		GameObject tBuilding = new GameObject("Building");
+		tBuilding.AddComponent<BoxCollider>().size = new Vector3(4, 6, 4);
+		tBuilding.AddComponent<BuildingScript>();
+		tBuilding.transform.position = new Vector3(-10, 3, -16);
+		GameObject tPoster = new GameObject("Poster");
+		tPoster.AddComponent<MeshRenderer>();
+		tPoster.AddComponent<PosterScript>();
+		tPoster.transform.position = new Vector3(10, 2, 10);
+		GameObject tTree = new GameObject("Tree");
+		tTree.AddComponent<MeshRenderer>();
+		tTree.AddComponent<TreeScript>();
+		tTree.transform.position = new Vector3(-40, 0, -30);
+
 		new GameObject("Sky").AddComponent<SkyScript>();
 		new GameObject("Splatter").AddComponent<Splatter>().pGroundMaterial = tGround;
 		if (nLevel == "islands")
@@ -93,6 +107,9 @@ public static class Scenes
 			SeaScript tSea = new GameObject("Sea").AddComponent<SeaScript>();
 			tSea.pWaveMagnitude = 0.2f;
 			tSea.pWaveSpeed = 1;
+			TextureRoller tWater = new GameObject("Water").AddComponent<TextureRoller>();
+			tWater.pGroundMaterial = tGround;
+			tWater.pWaterAnim = 0.05f;
 		}
 		if (nLevel == "snowscape")
 		{

@@ -243,33 +243,32 @@ public class BirdTests
 		Host.Frames(10);
 		Assert.Equal(30, Hud("Poo"));
 
-		GameObject tWall = new GameObject("Wall");
-		tWall.AddComponent<BoxCollider>().size = new Vector3(4, 6, 0.5f);
-		tWall.transform.position = new Vector3(-10, 1, -18);
+		// The world's building: its near side is at z -18.
 		Put(-10, -1, -20);
 		Game.Hold(KeyCode.W, 60);
-		Assert.InRange(GoodyScript.gPos.z, -18.6f, -18.2f);
+		Assert.InRange(GoodyScript.gPos.z, -18.4f, -18f);
 		Assert.Equal(3, Hud("Lives"));
 		Put(-10, -1, -22);
 		Game.Hold(KeyCode.S, 40);
 		Host.Frames(60);
-		Assert.True(GoodyScript.gPos.z < -18.2f);
+		Assert.True(GoodyScript.gPos.z < -18f);
 		Assert.True(Game.Shows("You banged into something too fast"));
 		Assert.Equal(2, Hud("Lives"));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void SceneryTheSkyFollowsLitterFadesAndGoesFarTreesHide()
+	public void SceneryWaterRollsTheSkyFollowsPostersFaceTheCameraLitterFadesAndGoesFarTreesHide()
 	{
-		Game.Play("Pigeon");
+		Game.Play("Pigeon", "islands");
+		Material tGround = Object.FindObjectOfType<Splatter>().pGroundMaterial;
+		Assert.True(tGround.GetTextureOffset("_Tex1").x > 0, "the water rolls");
 		Put(40, 12, -30);
 		Assert.Equal(GoodyScript.gThis.transform.position, Object.FindObjectOfType<SkyScript>().transform.position);
-		GameObject tTree = new GameObject("Tree");
-		MeshRenderer tLeaves = tTree.AddComponent<MeshRenderer>();
-		tTree.AddComponent<TreeScript>();
-		tTree.transform.position = new Vector3(-40, 0, -30);
-		Host.Frame();
+		Transform tPoster = Object.FindObjectOfType<PosterScript>().transform;
+		Assert.True(Vector3.Distance(-GoodyScript.gCam.transform.forward, tPoster.up) < 0.01f, "the poster faces the camera");
+		// The world's tree, at (-40, 0, -30).
+		MeshRenderer tLeaves = Object.FindObjectOfType<TreeScript>().GetComponent<MeshRenderer>();
 		Assert.False(tLeaves.enabled);
 		Put(0, 12, -30);
 		Assert.True(tLeaves.enabled);

@@ -76,16 +76,19 @@ public class LandTests
 		Host.Frames(2);
 		Host.MousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		Game.Hold(KeyCode.Y, 1);
-		Host.Frame();
+		Host.Slide(5);
+		Host.Frames(2);
 		Game.Click("Splat3");
 		Game.Hold(KeyCode.Mouse0, 1);
 		Assert.False(File.Exists(tFile));
 		Game.Hold(KeyCode.S, 1);
 
+		// A 5-pixel brush: the block from (34, 34) to (38, 38).
 		byte[] tPng = File.ReadAllBytes(tFile);
-		Assert.Equal(new byte[] { 0, 255, 0, 255 }, PngPixel(tPng, 36, 36));
-		Assert.Equal(new byte[] { 0, 0, 0, 0 }, PngPixel(tPng, 37, 36));
-		Assert.Equal(new byte[] { 0, 0, 0, 0 }, PngPixel(tPng, 36, 35));
+		Assert.Equal(new byte[] { 0, 255, 0, 255 }, PngPixel(tPng, 34, 34));
+		Assert.Equal(new byte[] { 0, 255, 0, 255 }, PngPixel(tPng, 38, 38));
+		Assert.Equal(new byte[] { 0, 0, 0, 0 }, PngPixel(tPng, 39, 36));
+		Assert.Equal(new byte[] { 0, 0, 0, 0 }, PngPixel(tPng, 36, 33));
 		Assert.Empty(Host.Errors);
 	}
 

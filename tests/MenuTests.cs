@@ -90,8 +90,8 @@ public class MenuTests
 			Host.Frames(3);
 			Game.Click("Go");
 			Assert.Equal("Submit", GameScript.gState);
-			Host.Type("b!c");
-			Host.Frames(4);
+			Host.Type("b!cd\b");
+			Host.Frames(6);
 			Assert.Contains("{abc}", Host.Lines);
 			Game.Click("Go");
 			Assert.True(tRequest.Wait(10000));
@@ -183,6 +183,7 @@ public class MenuTests
 		Assert.InRange(tYaw, 30, 60);
 		Host.MogaAxes[MogaMelvatro.AXIS_X] = -1f;
 		Host.Frames(10);
+		Assert.True(Game.Shows("Wow! you've got a MOGA!"));
 		Host.MogaAxes.Clear();
 		Host.Frames(2);
 		Assert.InRange(GoodyScript.gThis.transform.eulerAngles.y, tYaw - 60, tYaw - 30);

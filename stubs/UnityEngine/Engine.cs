@@ -31,10 +31,13 @@ namespace UnityEngine
 		internal static string gClick;
 		internal static Queue<char> gTyped = new Queue<char>();
 		internal static string gLevel;
+		internal static float? gSlide;
 
 		public static void Click(string nText) { gClick = nText; }
 
 		public static void Type(string nText) { foreach (char c in nText) gTyped.Enqueue(c); }
+
+		public static void Slide(float nValue) { gSlide = nValue; }
 
 		public static void Frame(float nDelta = 0.05f)
 		{
@@ -42,7 +45,9 @@ namespace UnityEngine
 			Time.time += nDelta;
 			Time.frameCount++;
 			Input.BeginFrame();
-			Event.current.character = gTyped.Count > 0 ? gTyped.Dequeue() : '\0';
+			char tTyped = gTyped.Count > 0 ? gTyped.Dequeue() : '\0';
+			Event.current.keyCode = tTyped == '\b' ? KeyCode.Backspace : KeyCode.None;
+			Event.current.character = tTyped == '\b' ? '\0' : tTyped;
 			Scene.Frame();
 			gClick = null;
 			if (gLevel != null)
@@ -72,6 +77,7 @@ namespace UnityEngine
 			Errors.Clear();
 			AdvertsShown = 0;
 			gClick = gLevel = null;
+			gSlide = null;
 			Quit = false;
 		}
 	}

@@ -47,24 +47,33 @@ namespace UnityEngine
 
 		public static void DrawTexture(Rect nRect, Texture nImage) { DrawTexture(nRect, nImage, ScaleMode.StretchToFill, true, 0f); }
 
+		// A texture's line names it, with the angle that GUI.matrix turns it by.
 		public static void DrawTexture(Rect nRect, Texture nImage, ScaleMode nMode, bool nAlpha, float nAspect)
 		{
-			if (nImage != null && !string.IsNullOrEmpty(nImage.name)) gLines.Add("<" + nImage.name + ">");
+			float tAngle = Mathf.Round(Mathf.Atan2(matrix.m10, matrix.m00) * Mathf.Rad2Deg);
+			if (nImage != null && !string.IsNullOrEmpty(nImage.name)) gLines.Add("<" + nImage.name + (tAngle == 0 ? "" : " turned " + tAngle) + ">");
 		}
 
-		// Typed characters arrive one a frame through Event.current.character.
+		// Typed characters arrive one a frame through Event.current.character; Backspace as a key,
+		// as Unity hands it to a text field, whatever the scripts do to the character.
 		public static string TextArea(Rect nRect, string nText)
 		{
 			char tChar = Event.current.character;
-			if (tChar == '\b' && nText.Length > 0) nText = nText.Substring(0, nText.Length - 1);
-			else if (tChar != '\0' && tChar != '\b') nText += tChar;
+			if (Event.current.keyCode == KeyCode.Backspace) nText = nText.Substring(0, System.Math.Max(0, nText.Length - 1));
+			else if (tChar != '\0') nText += tChar;
 			gLines.Add("{" + nText + "}");
 			return nText;
 		}
 
 		public static string TextField(Rect nRect, string nText) { return TextArea(nRect, nText); }
 
-		public static float HorizontalSlider(Rect nRect, float nValue, float nLeft, float nRight) { return nValue; }
+		// The host's value (Host.Slide) for the next slider; else it stays where it is.
+		public static float HorizontalSlider(Rect nRect, float nValue, float nLeft, float nRight)
+		{
+			float tValue = Host.gSlide ?? nValue;
+			Host.gSlide = null;
+			return Mathf.Clamp(tValue, nLeft, nRight);
+		}
 
 		public static void SetNextControlName(string nName) { }
 		public static void FocusControl(string nName) { }
