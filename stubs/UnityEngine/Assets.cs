@@ -13,15 +13,7 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector3[] normals = new Vector3[0];
 		public Bounds bounds;
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			triangles = new int[0];
-			uv = new Vector2[0];
-		}
 
 		public void RecalculateBounds()
 		{
@@ -35,11 +27,8 @@ namespace UnityEngine
 			bounds = new Bounds((tMin + tMax) * 0.5f, tMax - tMin);
 		}
 
-		public void RecalculateNormals()
-		{
-			normals = Enumerable.Repeat(Vector3.up, vertices.Length).ToArray();
-			RecalculateBounds();
-		}
+		// Nothing here lights a mesh, so nothing reads its normals.
+		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -111,8 +100,6 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture
 	{
 		Color[] pPixels;
@@ -123,8 +110,6 @@ namespace UnityEngine
 			height = nHeight;
 			pPixels = new Color[nWidth * nHeight];
 		}
-
-		public Texture2D(int nWidth, int nHeight, TextureFormat nFormat, bool nMipmap) : this(nWidth, nHeight) { }
 
 		// A placeholder image: its size from the PNG header, its pixels blank.
 		internal static Texture2D FromPng(string nName, byte[] nPng)
@@ -201,14 +186,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 
-		public static Camera main
-		{
-			get
-			{
-				Camera[] tAll = allCameras;
-				return tAll.FirstOrDefault(c => c.tag == "MainCamera") ?? tAll.FirstOrDefault();
-			}
-		}
+		public static Camera main { get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera"); } }
 
 		public static Camera[] allCameras { get { return ((Camera[])FindObjectsOfType(typeof(Camera))).Where(c => c.enabled).ToArray(); } }
 
@@ -222,14 +200,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { }
-
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
 	}
 
 	public class AnimationClip : Object { }
@@ -237,7 +210,6 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public string name;
-		public AnimationClip clip;
 		public float speed = 1f;
 	}
 
@@ -249,7 +221,7 @@ namespace UnityEngine
 
 		public AnimationState this[string nName] { get { return pStates.TryGetValue(nName, out AnimationState s) ? s : null; } }
 
-		public void AddClip(AnimationClip nClip, string nName) { pStates[nName] = new AnimationState { name = nName, clip = nClip }; }
+		public void AddClip(AnimationClip nClip, string nName) { pStates[nName] = new AnimationState { name = nName }; }
 
 		public bool Play(string nName)
 		{
@@ -263,7 +235,7 @@ namespace UnityEngine
 
 		internal override void Copied()
 		{
-			pStates = pStates.ToDictionary(p => p.Key, p => new AnimationState { name = p.Value.name, clip = p.Value.clip, speed = p.Value.speed });
+			pStates = pStates.ToDictionary(p => p.Key, p => new AnimationState { name = p.Value.name, speed = p.Value.speed });
 		}
 	}
 

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public static string DataPath = Path.Combine(Environment.CurrentDirectory, "Data");
 		public static string PrefsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".flylikeabird-prefs.json");
 		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		public static bool MogaConnected = true;
 		public static HashSet<int> MogaKeys = new HashSet<int>();
 		public static Dictionary<int, float> MogaAxes = new Dictionary<int, float>();
 		public static int AdvertsShown;
@@ -43,7 +42,6 @@ namespace UnityEngine
 		{
 			Time.deltaTime = nDelta;
 			Time.time += nDelta;
-			Time.frameCount++;
 			Input.BeginFrame();
 			char tTyped = gTyped.Count > 0 ? gTyped.Dequeue() : '\0';
 			Event.current.keyCode = tTyped == '\b' ? KeyCode.Backspace : KeyCode.None;
@@ -86,10 +84,9 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float time;
-		public static int frameCount;
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxWebPlayer }
+	public enum RuntimePlatform { Android, LinuxPlayer, LinuxWebPlayer }
 
 	public static class Application
 	{
@@ -114,14 +111,12 @@ namespace UnityEngine
 	{
 		public static int width = 800;
 		public static int height = 600;
-		public static bool fullScreen;
 		public static int sleepTimeout = -2;
 
 		public static void SetResolution(int nWidth, int nHeight, bool nFull)
 		{
 			width = nWidth;
 			height = nHeight;
-			fullScreen = nFull;
 		}
 	}
 

@@ -65,14 +65,12 @@ namespace UnityEngine
 			return nText;
 		}
 
-		public static string TextField(Rect nRect, string nText) { return TextArea(nRect, nText); }
-
 		// The host's value (Host.Slide) for the next slider; else it stays where it is.
 		public static float HorizontalSlider(Rect nRect, float nValue, float nLeft, float nRight)
 		{
 			float tValue = Host.gSlide ?? nValue;
 			Host.gSlide = null;
-			return Mathf.Clamp(tValue, nLeft, nRight);
+			return tValue < nLeft ? nLeft : tValue > nRight ? nRight : tValue;
 		}
 
 		public static void SetNextControlName(string nName) { }

@@ -41,12 +41,6 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 nA, Vector3 nB) { return new Vector3(Mathf.Min(nA.x, nB.x), Mathf.Min(nA.y, nB.y), Mathf.Min(nA.z, nB.z)); }
 		public static Vector3 Max(Vector3 nA, Vector3 nB) { return new Vector3(Mathf.Max(nA.x, nB.x), Mathf.Max(nA.y, nB.y), Mathf.Max(nA.z, nB.z)); }
 
-		public static Vector3 Lerp(Vector3 nA, Vector3 nB, float nT)
-		{
-			nT = Mathf.Clamp01(nT);
-			return new Vector3(nA.x + (nB.x - nA.x) * nT, nA.y + (nB.y - nA.y) * nT, nA.z + (nB.z - nA.z) * nT);
-		}
-
 		public static Vector3 operator +(Vector3 nA, Vector3 nB) { return new Vector3(nA.x + nB.x, nA.y + nB.y, nA.z + nB.z); }
 		public static Vector3 operator -(Vector3 nA, Vector3 nB) { return new Vector3(nA.x - nB.x, nA.y - nB.y, nA.z - nB.z); }
 		public static Vector3 operator -(Vector3 nA) { return new Vector3(-nA.x, -nA.y, -nA.z); }
@@ -73,23 +67,10 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)System.Math.Sqrt(x * x + y * y); } }
 		public Vector2 normalized { get { float tMag = magnitude; return tMag > 1E-05f ? this / tMag : zero; } }
-		public void Normalize() { this = normalized; }
-
-		public static float Distance(Vector2 nA, Vector2 nB) { return (nA - nB).magnitude; }
-		public static float Dot(Vector2 nA, Vector2 nB) { return nA.x * nB.x + nA.y * nB.y; }
-		public static Vector2 Lerp(Vector2 nA, Vector2 nB, float nT)
-		{
-			nT = Mathf.Clamp01(nT);
-			return new Vector2(nA.x + (nB.x - nA.x) * nT, nA.y + (nB.y - nA.y) * nT);
-		}
 
 		public static Vector2 operator +(Vector2 nA, Vector2 nB) { return new Vector2(nA.x + nB.x, nA.y + nB.y); }
 		public static Vector2 operator -(Vector2 nA, Vector2 nB) { return new Vector2(nA.x - nB.x, nA.y - nB.y); }
@@ -240,10 +221,7 @@ namespace UnityEngine
 		public static int Min(int nA, int nB) { return nA < nB ? nA : nB; }
 		public static float Max(float nA, float nB) { return nA > nB ? nA : nB; }
 		public static int Max(int nA, int nB) { return nA > nB ? nA : nB; }
-		public static float Clamp(float nF, float nMin, float nMax) { return nF < nMin ? nMin : nF > nMax ? nMax : nF; }
-		public static int Clamp(int nI, int nMin, int nMax) { return nI < nMin ? nMin : nI > nMax ? nMax : nI; }
 		public static float Clamp01(float nF) { return nF < 0f ? 0f : nF > 1f ? 1f : nF; }
-		public static float Lerp(float nA, float nB, float nT) { return nA + (nB - nA) * Clamp01(nT); }
 		public static float Round(float nF) { return (float)System.Math.Round(nF); }
 		public static float Repeat(float nT, float nLength) { return nT - (float)System.Math.Floor(nT / nLength) * nLength; }
 	}

@@ -90,7 +90,6 @@ namespace UnityEngine
 		public Transform transform { get { return pTrans; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return pActive; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public bool activeInHierarchy
 		{
@@ -322,10 +321,6 @@ namespace UnityEngine
 			Vector3 tDir = nTarget - position;
 			if (tDir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(tDir, nUp);
 		}
-
-		public void LookAt(Transform nTarget) { LookAt(nTarget.position); }
-
-		public void Rotate(Vector3 nEuler) { Rotate(nEuler, Space.Self); }
 
 		public void Rotate(float nX, float nY, float nZ) { Rotate(new Vector3(nX, nY, nZ), Space.Self); }
 

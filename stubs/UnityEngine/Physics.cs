@@ -147,10 +147,22 @@ namespace UnityEngine
 
 		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
 
+		// Sideways, then up or down, each part only as far as no collider stands within reach of the centre.
 		public CollisionFlags Move(Vector3 nMotion)
 		{
-			transform.position += nMotion;
-			return collisionFlags = CollisionFlags.None;
+			collisionFlags = CollisionFlags.None;
+			Vector3 tSide = new Vector3(nMotion.x, 0f, nMotion.z), tUp = new Vector3(0f, nMotion.y, 0f);
+			if (Blocked(tSide, radius)) collisionFlags |= CollisionFlags.Sides;
+			else transform.position += tSide;
+			if (Blocked(tUp, height * 0.5f)) collisionFlags |= nMotion.y > 0f ? CollisionFlags.Above : CollisionFlags.Below;
+			else transform.position += tUp;
+			return collisionFlags;
+		}
+
+		// A ray from the centre starts inside this controller's own box, so it never meets it.
+		bool Blocked(Vector3 nMotion, float nReach)
+		{
+			return nMotion.sqrMagnitude > 0f && Physics.Raycast(transform.TransformPoint(center), nMotion, out RaycastHit tHit, nMotion.magnitude + nReach);
 		}
 	}
 
@@ -176,11 +188,6 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 nOrigin, Vector3 nDir, out RaycastHit nHit, float nDist = Mathf.Infinity, int nMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(nOrigin, nDir), out nHit, nDist, nMask);
-		}
-
-		public static bool Raycast(Vector3 nOrigin, Vector3 nDir, float nDist = Mathf.Infinity, int nMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(nOrigin, nDir), out RaycastHit tHit, nDist, nMask);
 		}
 
 		public static bool Raycast(Ray nRay, out RaycastHit nHit, float nDist = Mathf.Infinity, int nMask = DefaultRaycastLayers)

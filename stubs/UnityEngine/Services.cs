@@ -10,8 +10,6 @@ namespace UnityEngine
 {
 	public class HideInInspector : Attribute { }
 
-	public class SerializeField : Attribute { }
-
 	public class WWWForm
 	{
 		public Dictionary<string, string> fields = new Dictionary<string, string>();
@@ -24,17 +22,14 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		Task<string> pTask;
-		public string url;
 
 		public WWW(string nUrl)
 		{
-			url = nUrl;
 			pTask = new HttpClient { Timeout = TimeSpan.FromSeconds(30) }.GetStringAsync(nUrl);
 		}
 
 		public bool isDone { get { return pTask.IsCompleted; } }
 		public string text { get { return pTask.IsCompletedSuccessfully ? pTask.Result : ""; } }
-		public string error { get { return pTask.IsFaulted ? pTask.Exception.InnerException.Message : null; } }
 		public void Dispose() { }
 	}
 
@@ -44,7 +39,7 @@ namespace UnityEngine
 
 		public AndroidJavaObject(string nClass) { pClass = nClass; }
 
-		// The MOGA controller: connected as the host says, keys up (1) unless pressed (0), axes centred.
+		// The MOGA controller: connected, keys up (1) unless pressed (0), axes centred.
 		public T Call<T>(string nMethod, params object[] nArgs)
 		{
 			object tResult = default(T);
@@ -52,14 +47,12 @@ namespace UnityEngine
 			switch (nMethod)
 			{
 				case "init": tResult = true; break;
-				case "getState": tResult = tArg == 1 ? (Host.MogaConnected ? 1 : 0) : 0; break;
+				case "getState": tResult = tArg == 1 ? 1 : 0; break;
 				case "getKeyCode": tResult = Host.MogaKeys.Contains(tArg) ? 0 : 1; break;
 				case "getAxisValue": tResult = Host.MogaAxes.TryGetValue(tArg, out float f) ? f : 0f; break;
 			}
 			return (T)tResult;
 		}
-
-		public void Call(string nMethod, params object[] nArgs) { }
 
 		public void Dispose() { }
 	}
