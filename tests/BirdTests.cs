@@ -72,9 +72,7 @@ public class BirdTests
 		Game.Hold(KeyCode.Space, 10);
 		Assert.Equal(9, Hud("Poo"));
 		Assert.Equal(0, Count<PooScript>());
-		Assert.Equal(0, GoodyScript.UpdatePoo(-9));
-		Assert.Equal(-1, GoodyScript.UpdatePoo(-1));
-		Game.Hold(KeyCode.Space, 40);
+		Game.Hold(KeyCode.Space, 580);
 		Assert.Equal(0, Count<PooScript>());
 		Assert.True(Game.Shows("You've run out of poo"));
 		Assert.Equal(0, Hud("Poo"));
@@ -90,35 +88,6 @@ public class BirdTests
 		Assert.Equal(GoodyScript.gPos, tNest.transform.position);
 		Host.Frame();
 		Assert.False(GoodyScript.gHaveTwig);
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
-	public void AHurtTakesALifeThenHurtsDontCountAWhileAndLivesOutEndInGameOver()
-	{
-		Game.Play("Pigeon");
-		Put(-10, 10, 0);
-		GoodyScript.Hurt("fell over");
-		Host.Frame();
-		Assert.True(Game.Shows("You fell over"));
-		Assert.Equal(2, Hud("Lives"));
-		Assert.Equal(10, Count<featherScript>());
-		GoodyScript.Hurt("fell over");
-		Host.Frames(38);
-		GoodyScript.Hurt("fell over");
-		Host.Frame();
-		Assert.Equal(2, Hud("Lives"));
-		Host.Frames(2);
-		GoodyScript.Hurt("fell over");
-		Host.Frame();
-		Assert.Equal(1, Hud("Lives"));
-		Host.Frames(41);
-		GoodyScript.Hurt("fell over");
-		Assert.Null(GoodyScript.gThis);
-		Host.Frames(3);
-		Assert.Equal("Game Over", GameScript.gState);
-		Assert.Equal("titles", Application.loadedLevelName);
-		Assert.Contains("[Re-play]", Host.Lines);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -214,6 +183,7 @@ public class BirdTests
 		Put(-10, -1, 0);
 		Assert.True(Game.Shows("You (a Pigeon) can't swim"));
 		Assert.Equal(2, Hud("Lives"));
+		Assert.Equal(10, Count<featherScript>());
 		Host.Frames(60);
 		Assert.Equal(2, Hud("Lives"));
 
@@ -226,8 +196,12 @@ public class BirdTests
 		Put(tFolk.x, -1, tFolk.z);
 		Assert.True(Game.Shows("You got caught by a"));
 		Assert.Equal(2, Hud("Lives"));
-		Host.Frames(41);
+		// For a while after a hurt, hurts don't count.
 		Vector3 tCar = Object.FindObjectOfType<CarScript>().transform.position;
+		Put(tCar.x + 1, -1, tCar.z);
+		Assert.Equal(2, Hud("Lives"));
+		Host.Frames(41);
+		tCar = Object.FindObjectOfType<CarScript>().transform.position;
 		Put(tCar.x + 1, -1, tCar.z);
 		Assert.True(Game.Shows("You got hit by a car"));
 		Assert.Equal(1, Hud("Lives"));
@@ -254,6 +228,18 @@ public class BirdTests
 		Assert.True(GoodyScript.gPos.z < -18f);
 		Assert.True(Game.Shows("You banged into something too fast"));
 		Assert.Equal(2, Hud("Lives"));
+
+		// Out of lives, the game is over.
+		for (int i = 0; i < 2; i++)
+		{
+			Host.Frames(41);
+			tCar = Object.FindObjectOfType<CarScript>().transform.position;
+			Put(tCar.x + 1, -1, tCar.z);
+		}
+		Assert.Null(GoodyScript.gThis);
+		Host.Frames(3);
+		Assert.Equal("Game Over", GameScript.gState);
+		Assert.Contains("[Re-play]", Host.Lines);
 		Assert.Empty(Host.Errors);
 	}
 

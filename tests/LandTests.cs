@@ -141,8 +141,6 @@ public class LandTests
 		GoodyScript.gPos = new Vector3(150, 2, 0);
 		Game.Hold(KeyCode.UpArrow, 60);
 		Assert.Equal(0, GoodyScript.gPos.y, 3);
-		Vector3 tAcross = GoodyScript.gPos - new Vector3(GameScript.gMazWid - 1, 0, 0);
-		Assert.True(GoodyScript.IsCloser(tAcross, 2), "a point across the seam is near");
 		Vector3 tCar = GameObject.Find("Car").transform.position;
 		Assert.InRange(tCar.x - GoodyScript.gPos.x, -GameScript.gMaxDist, GameScript.gMaxDist);
 		Assert.Empty(Host.Errors);

@@ -16,7 +16,7 @@ using Hashtable = System.Collections.Hashtable;
 // the other player.
 public class MultiTests
 {
-	const byte TALK = 17, DEAD = 18, GOTCHA = 21, HACK = 29, EDMOVER = 32, WHERE = 33, NEST = 34, POO = 37, FOOD = 39;
+	const byte TALK = 17, DEAD = 18, GOTCHA = 21, HACK = 29, EDMOVER = 32, WHERE = 33, NEST = 34, POO = 37, EGG = 38, FOOD = 39;
 
 	// MUSScript reads MUS_SERVER once, so it is set before any test can touch MUSScript: a port
 	// that was free when the tests began, where each test starts its own server.
@@ -145,18 +145,33 @@ public class MultiTests
 			MUBirdScript tBird = MUBirdScript.Find(pPal.Actor);
 			Assert.Equal("Pal", tBird.pName);
 			Assert.True((tBird.transform.position - new Vector3(20, 12, 20)).magnitude < 0.1f);
+			pPal.Where(new Vector3(26, 12, 20));
+			Until(() => (tBird.transform.position - new Vector3(26, 12, 20)).magnitude < 0.1f, "the pal's bird to move");
 
 			// The pal's nest shows here, and the food the pal ate moves here too.
 			pPal.Send(NEST, new Hashtable { { "action", "newnest" }, { "nestid", pPal.Actor }, { "state", 0 },
 				{ "pos", new float[] { 5, 0, 5 } }, { "rot", new float[] { 0, 0, 0 } }, { "species", "Eagle" } });
 			Until(() => NestScript.FindNest(pPal.Actor) != null, "the pal's nest");
+			// The pal's egg shows, and goes when it hatches.
+			foreach (string tAction in new[] { "newegg", "hatched" })
+			{
+				pPal.Send(EGG, new Hashtable { { "action", tAction }, { "eggid", pPal.Actor }, { "step", 0 },
+					{ "pos", new float[] { 5, 0, 5 } }, { "species", "Eagle" } });
+				Until(() => (EggScript.Find(pPal.Actor) != null) == (tAction == "newegg"), "the pal's egg: " + tAction);
+			}
 			pPal.Send(FOOD, new Hashtable { { "action", "gotfood" }, { "pos", new float[] { 7, 0, 7 } },
 				{ "nor", new float[] { 0, 1, 0 } }, { "type", 0 }, { "id", pPal.Actor } });
 			Until(() => FoodScript.IsMine(pPal.Actor), "the food to move");
 			Assert.Equal(new Vector3(7, 0, 7), FoodScript.gThis.transform.position);
 
-			pPal.Send(TALK, new Hashtable { { "talk", "Pal: Hello" } });
-			Until(() => Game.Shows("pal: hello"), "the talk");
+			// A line typed here goes to the others as it is; each side shows it with rude words masked.
+			Game.Hold(KeyCode.Tab, 1);
+			Host.Type("hi arse\n");
+			Until(() => pPal.Got(TALK) != null, "the game's TALK");
+			Assert.Equal("tester: hi arse", pPal.Got(TALK)["talk"]);
+			Assert.True(Game.Shows("tester: hi ****"));
+			pPal.Send(TALK, new Hashtable { { "talk", "Pal: Hello arse" } });
+			Until(() => Game.Shows("pal: hello ****"), "the talk");
 
 			Game.Hold(KeyCode.Space, 1);
 			Until(() => pPal.Got(POO) != null, "the game's POO");
