@@ -178,6 +178,13 @@ public class BirdTests
 	[Fact]
 	public void DangersTheSeaPeopleCarsBinsAndBangingTooFast()
 	{
+		// On the ground next to the car, where it is now.
+		void ByTheCar()
+		{
+			Vector3 tCar = Object.FindObjectOfType<CarScript>().transform.position;
+			Put(tCar.x + 1, -1, tCar.z);
+		}
+
 		Random.seed = 2;
 		Game.Play("Pigeon", "islands");
 		Put(-10, -1, 0);
@@ -197,12 +204,10 @@ public class BirdTests
 		Assert.True(Game.Shows("You got caught by a"));
 		Assert.Equal(2, Hud("Lives"));
 		// For a while after a hurt, hurts don't count.
-		Vector3 tCar = Object.FindObjectOfType<CarScript>().transform.position;
-		Put(tCar.x + 1, -1, tCar.z);
+		ByTheCar();
 		Assert.Equal(2, Hud("Lives"));
 		Host.Frames(41);
-		tCar = Object.FindObjectOfType<CarScript>().transform.position;
-		Put(tCar.x + 1, -1, tCar.z);
+		ByTheCar();
 		Assert.True(Game.Shows("You got hit by a car"));
 		Assert.Equal(1, Hud("Lives"));
 		GoodyScript.UpLives();
@@ -233,8 +238,7 @@ public class BirdTests
 		for (int i = 0; i < 2; i++)
 		{
 			Host.Frames(41);
-			tCar = Object.FindObjectOfType<CarScript>().transform.position;
-			Put(tCar.x + 1, -1, tCar.z);
+			ByTheCar();
 		}
 		Assert.Null(GoodyScript.gThis);
 		Host.Frames(3);
