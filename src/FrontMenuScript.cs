@@ -110,6 +110,7 @@ public class FrontMenuScript : MonoBehaviour
                 if (GameScript.gState != "Splash")
                 {
                     pButChosen = "Back";
+                    pMogaIndex = 0;
                 }
                 else
                 {
@@ -659,6 +660,7 @@ public class FrontMenuScript : MonoBehaviour
                 {
                     gKeyMenu = false;
                     pButChosen = pChoices[i];
+                    pMogaIndex = 0;
                 }
                 if (gKeyMenu && pMogaIndex == i)
                 {

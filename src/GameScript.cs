@@ -296,9 +296,7 @@ public static void SetID(int vNum) {
       // onto the repeating world first.
       Vector3 lPos = TilerScript.RepeatPos(new Vector3(Random.Range(-nDist,nDist)*gTileSize, 500f, Random.Range(-nDist,nDist)*gTileSize));
       RaycastHit rh = MyRaycastNoTrees(lPos, new Vector3(0,-1,0));
-      // Resetting i on every pass keeps the loop running until a hit above y = -1 is found, so the
-      // count of 6 never ends it early; only a hit sets i to 6 and exits.
-      i=0;
+      // Six tries at most; a hit above y = -1 sets i to 6 and exits, and with none the origin stays.
       if (rh.collider != null) {
         if (rh.point.y > -1f) {
           lRet[1] = rh.normal;

@@ -156,7 +156,7 @@ public class WayPoint : TilerScript
 		
 		int tIndex = GetWayIndex( nEnd, gWayPoints );
 		
-		float tMinDist = gMaxWayDist * 2;
+		float tMinDist = gMaxWayDist;
 		
 		if ( tIndex == -1 )
 		{

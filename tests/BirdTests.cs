@@ -111,6 +111,11 @@ public class BirdTests
 		Assert.Equal(20, GameScript.gScore);
 		Assert.Equal(20, Hud("Poo"));
 		Assert.Equal(3, Hud("Lives"));
+		// With no ground under the rays, eaten food gives up looking after six tries.
+		foreach (Collider tCol in Object.FindObjectsOfType(typeof(Collider))) tCol.enabled = false;
+		Vector3 tVeg = FoodVegScript.gThis.transform.position;
+		Assert.True(System.Threading.Tasks.Task.Run(() => Put(tVeg.x, tVeg.y + 0.5f, tVeg.z)).Wait(10000));
+		Assert.Equal(40, GameScript.gScore);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -116,6 +116,8 @@ public class LandTests
 		Assert.Equal(a, WayPoint.GetClosest(new Vector3(19, 0, 1), a));
 		Assert.Equal(b, WayPoint.ReturnBestMove(a, c));
 		Assert.Equal(c, WayPoint.ReturnBestMove(c, a));
+		// No way from d's only neighbour c to b: d stays.
+		Assert.Equal(d, WayPoint.ReturnBestMove(d, b));
 
 		WayPoint.DisconnectWayPoint(b, c);
 		WayPoint.ResetWayPoints();

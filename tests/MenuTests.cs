@@ -208,6 +208,24 @@ public class MenuTests
 		Host.Frames(2);
 		Assert.Empty(Host.Errors);
 		Assert.Equal("Splash", GameScript.gState);
+
+		// Leaving the bird menu from Back, by Escape and then by a click, the shorter start menu's
+		// highlight starts at its top, and fire chooses it.
+		void Press(KeyCode nKey) { Game.Hold(nKey, 2); Host.Frames(2); }
+		Game.Click("Single-player");
+		Press(KeyCode.UpArrow);
+		Press(KeyCode.UpArrow);
+		Assert.Contains("(MogaBut) Back", Host.Lines);
+		Press(KeyCode.Escape);
+		Press(KeyCode.JoystickButton0);
+		Assert.Equal("Choose bird", GameScript.gState);
+		Press(KeyCode.UpArrow);
+		Assert.Contains("(MogaBut) Back", Host.Lines);
+		Game.Click("Back");
+		Press(KeyCode.JoystickButton0);
+		Press(KeyCode.JoystickButton0);
+		Assert.Empty(Host.Errors);
+		Assert.Equal("Choose bird", GameScript.gState);
 	}
 
 	[Fact]
