@@ -275,11 +275,14 @@ public class ChickScript : TilerScript
 		case "fed":
 			{		
 				Eat(false);
+				if(b!=null)
+				{
 				b.StartPecking(0.5f);
 				if(pIsMine)
 	      		{
 	      			GoodyScript.Feedback(b.pName+" kindly fed your chick.");
 	      		}
+				}
 				break;
 			}
 		case "hungry":

@@ -157,7 +157,7 @@ public class GameOverScript : MonoBehaviour
             lScore = GameScript.gOldScore/723;
         }
         lForm.AddField("score", lScore);
-        pDownload = new WWW("http://www.melvatro.example/scoreboard.php?game=" + lGame + "&nickname=" + pName + "&score=" + lScore);
+        pDownload = new WWW("http://www.melvatro.example/scoreboard.php?game=" + lGame + "&nickname=" + WWW.EscapeURL(pName) + "&score=" + lScore);
         GameScript.gState = "Waiting";
         GameScript.ResetAll();
     }

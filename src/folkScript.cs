@@ -93,7 +93,7 @@ public class folkScript : TilerScript {
 		// controller stays on the ground.
 		pController.Move(pMom2 * pFrame/4 + pGravity);
 		RaycastHit hit = GameScript.MyRaycast(pPos, pDirn);
-		if (hit.collider == null && hit.distance < 1) {ChangeDir();}
+		if (pIsMine && hit.collider != null && hit.distance < 1) {ChangeDir();}
 		pPos = pTrans.position;
 
 		bool wasGettingFloor = false;
@@ -182,6 +182,7 @@ public class folkScript : TilerScript {
 		pMom2 = pMom * pDirn;
 		PrepareSubmit();
 		pTrans.LookAt(pPos+pDirn, new Vector3(0, 1, 0));
+		pTrans.Rotate(new Vector3(-90, 90, 0), Space.Self);
 	}
 	/// <summary>
 	/// Stunned folk stand still; only the owner counts the stun down and then respawns the folk
@@ -243,7 +244,7 @@ public class folkScript : TilerScript {
 		q.pID = (int) nData["folkid"];
 		q.pType = vType;
 		q.pIsMine = (q.pID == GameScript.gID);
-		if ( q.pIsMine ) q.ReLocate(); else { q.pPos = vPos; q.pDirn = vDirn; q.pMom = vMom;}
+		if ( q.pIsMine ) q.ReLocate(); else { q.pPos = vPos; q.pDirn = vDirn; q.pMom = vMom; q.pMom2 = vDirn * vMom;}
 		gFolks.Add(q);
 		return q;
 	}

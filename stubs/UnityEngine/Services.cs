@@ -28,6 +28,9 @@ namespace UnityEngine
 			pTask = new HttpClient { Timeout = TimeSpan.FromSeconds(30) }.GetStringAsync(nUrl);
 		}
 
+		// A query value with reserved characters as %XX and a space as '+'.
+		public static string EscapeURL(string nText) { return System.Net.WebUtility.UrlEncode(nText); }
+
 		public bool isDone { get { return pTask.IsCompleted; } }
 		public string text { get { return pTask.IsCompletedSuccessfully ? pTask.Result : ""; } }
 		public void Dispose() { }
