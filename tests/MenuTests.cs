@@ -193,25 +193,20 @@ public class MenuTests
 	[Fact]
 	public void KeyMenuWrapsPastEitherEnd()
 	{
+		void Press(KeyCode nKey) { Game.Hold(nKey, 2); Host.Frames(2); }
 		Game.Start();
-		Game.Hold(KeyCode.UpArrow, 2);
-		Host.Frames(2);
-		Game.Hold(KeyCode.UpArrow, 2);
+		Press(KeyCode.UpArrow);
+		Press(KeyCode.UpArrow);
 		Assert.Contains("(MogaBut) More games", Host.Lines);
 		Game.Click("Instructions");
-		for (int i = 0; i < 2; i++)
-		{
-			Game.Hold(KeyCode.DownArrow, 2);
-			Host.Frames(2);
-		}
-		Game.Hold(KeyCode.JoystickButton0, 2);
-		Host.Frames(2);
+		Press(KeyCode.DownArrow);
+		Press(KeyCode.DownArrow);
+		Press(KeyCode.JoystickButton0);
 		Assert.Empty(Host.Errors);
 		Assert.Equal("Splash", GameScript.gState);
 
 		// Leaving the bird menu from Back, by Escape and then by a click, the shorter start menu's
 		// highlight starts at its top, and fire chooses it.
-		void Press(KeyCode nKey) { Game.Hold(nKey, 2); Host.Frames(2); }
 		Game.Click("Single-player");
 		Press(KeyCode.UpArrow);
 		Press(KeyCode.UpArrow);
